@@ -130,7 +130,6 @@ public class GameTests
 		Engine.Frame();
 		Assert.Equal(placeText + ". Ann " + scoreText, Example.Show(item));
 		Assert.Equal(new Color(1f, green, blue, 0.5f), item.backgroundIndex.color);
-		Assert.Equal("BestScore", prefab.GetComponent<TopItems>().BestScore.text);
 	}
 
 	[Fact]

@@ -11,20 +11,22 @@ public class OnlineTests
 {
 	static readonly WebProxy server = Start();
 
+	// Starts it once, with three other players' scores.
 	static WebProxy Start()
 	{
 		var app = ScoreServer.Build(new[] { "--urls", "http://127.0.0.1:0" });
 		app.StartAsync().Wait();
-		return new WebProxy(app.Urls.First());
+		HttpClient.DefaultProxy = new WebProxy(app.Urls.First());
+		Ask("UpdateData.php", "table", "usernamegame", "IDDevice", "bo", "Name", "Bo", "HighestScore", "3000");
+		Ask("UpdateData.php", "table", "usernamegame", "IDDevice", "cy", "Name", "Cy", "HighestScore", "2000");
+		Ask("UpdateData.php", "table", "usernamegame", "IDDevice", "di", "Name", "Di", "HighestScore", "500");
+		return (WebProxy)HttpClient.DefaultProxy;
 	}
 
 	public OnlineTests()
 	{
 		HttpClient.DefaultProxy = server;
 		PlayerPrefs.SetString("strName", "Ann");
-		Ask("UpdateData.php", "table", "usernamegame", "IDDevice", "bo", "Name", "Bo", "HighestScore", "3000");
-		Ask("UpdateData.php", "table", "usernamegame", "IDDevice", "cy", "Name", "Cy", "HighestScore", "2000");
-		Ask("UpdateData.php", "table", "usernamegame", "IDDevice", "di", "Name", "Di", "HighestScore", "500");
 	}
 
 	static string Ask(string page, params string[] fields)
