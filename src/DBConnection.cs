@@ -18,7 +18,7 @@ public class DBConnection : MonoBehaviour {
 
 	[Header ("GET TOP")]
 	private string urlGetTop = "http://scores.example/SelectTop.php";
-	private static string sql;
+	private static int limit;
 
 	[Header ("Get Rank")]
 	private string urlGetRank = "http://scores.example/SelectRank.php";
@@ -53,7 +53,6 @@ public class DBConnection : MonoBehaviour {
         }
 
         CreateValue ();
-		PlayerPrefs.SetFloat ("lastUpdate", 0);
 	}
 
 	void CreateValue()
@@ -83,7 +82,7 @@ public class DBConnection : MonoBehaviour {
 				Destroy (itemChild);
 			}
 		}
-		sql = "SELECT * FROM " + table + " ORDER BY HighestScore DESC LIMIT " + _limitOrder + string.Empty;
+		limit = _limitOrder;
 		CreateValue ();
 		StartCoroutine (GetTop ());
 	}
@@ -103,7 +102,7 @@ public class DBConnection : MonoBehaviour {
 		form.AddField ("table", table);
 		form.AddField ("IDDevice", _iddevice);
 		form.AddField ("Name", _name);
-		form.AddField ("HighestScore", _highestScore.ToString ());
+		form.AddField ("HighestScore", _highestScore.ToString (System.Globalization.CultureInfo.InvariantCulture));
 
 		WWW _resuilt = new WWW (urlUpdateHighest, form);
 		while (!_resuilt.isDone) 
@@ -127,7 +126,8 @@ public class DBConnection : MonoBehaviour {
 
 		WWWForm form = new WWWForm ();
 
-		form.AddField ("sql", sql);
+		form.AddField ("table", table);
+		form.AddField ("limit", limit.ToString ());
 
 		WWW _resuilt = new WWW (urlGetTop, form);
 
@@ -153,7 +153,7 @@ public class DBConnection : MonoBehaviour {
 				ItemTop _itemTop = new ItemTop ();
 				_itemTop.index = index;
 				_itemTop.Name = _strTemp [0];
-				_itemTop.BestScore = float.Parse (_strTemp [1]);
+				_itemTop.BestScore = float.Parse (_strTemp [1], System.Globalization.CultureInfo.InvariantCulture);
 
 				GameObject _itemTemp = (GameObject)Instantiate (childObject);
 

@@ -21,7 +21,7 @@ public class TopItems : MonoBehaviour {
 
 			if (_itemTop.BestScore >= 1000) 
 			{
-				BestScore.text = _itemTop.BestScore.ToString ("0,###.###.###").Replace (",", ".");
+				BestScore.text = _itemTop.BestScore.ToString ("0,###", System.Globalization.CultureInfo.InvariantCulture).Replace (",", ".");
 			} 
 			else 
 			{

@@ -59,7 +59,7 @@ public class OnlineTests
 	{
 		Scene(1234);
 		Assert.Equal(1234f, PlayerPrefs.GetFloat("lastUpdate"));
-		Assert.Contains("Ann=1234\n", Ask("SelectTop.php", "sql", "SELECT * FROM usernamegame"));
+		Assert.Contains("Ann=1234\n", Ask("SelectTop.php", "table", "usernamegame", "limit", "10"));
 	}
 
 	[Fact]

@@ -23,7 +23,7 @@ public static class ScoreServer
 
 		app.MapPost("/UpdateData.php", (HttpRequest r) => Query(db, $"CREATE TABLE IF NOT EXISTS {Table(r)} (IDDevice TEXT PRIMARY KEY, Name TEXT, HighestScore REAL); "
 			+ $"INSERT OR REPLACE INTO {Table(r)} VALUES ($0, $1, $2); SELECT 'Done'", row => row.GetString(0), Field(r, "IDDevice"), Field(r, "Name"), Field(r, "HighestScore")));
-		app.MapPost("/SelectTop.php", (HttpRequest r) => Query(db, Field(r, "sql"), row => FormattableString.Invariant($"{row["Name"]}={row["HighestScore"]}\n")));
+		app.MapPost("/SelectTop.php", (HttpRequest r) => Query(db, $"SELECT * FROM {Table(r)} ORDER BY HighestScore DESC LIMIT $0", row => FormattableString.Invariant($"{row["Name"]}={row["HighestScore"]}\n"), Field(r, "limit")));
 		app.MapPost("/SelectRank.php", (HttpRequest r) => Query(db, $"SELECT (SELECT COUNT(*) FROM {Table(r)} WHERE HighestScore > me.HighestScore) + 1 FROM {Table(r)} me WHERE IDDevice = $0",
 			row => row.GetString(0), Field(r, "IDDevice")));
 		app.MapPost("/GetLink.php", (HttpRequest r) => Query(db, "SELECT Url FROM Link WHERE Platform = $0 AND Game = $1", row => row.GetString(0), Field(r, "PLATFORM"), Field(r, "nameGame")));
