@@ -155,7 +155,7 @@ public class DBConnection : MonoBehaviour {
 				_itemTop.Name = _strTemp [0];
 				_itemTop.BestScore = float.Parse (_strTemp [1], System.Globalization.CultureInfo.InvariantCulture);
 
-				GameObject _itemTemp = (GameObject)Instantiate (childObject);
+				GameObject _itemTemp = Instantiate (childObject);
 
 				_itemTemp.transform.SetParent (parentObject.transform, false);
 				_itemTemp.transform.localScale = new Vector3 (1f, 1f, 1f);
@@ -174,7 +174,7 @@ public class DBConnection : MonoBehaviour {
 				_itemTop.index = index;
 				_itemTop.Name = "Unknown";
 				_itemTop.BestScore = 0;
-				GameObject _itemTemp = (GameObject)Instantiate (childObject);
+				GameObject _itemTemp = Instantiate (childObject);
 
 				_itemTemp.transform.SetParent (parentObject.transform, false);
 				_itemTemp.transform.localScale = new Vector3 (1f, 1f, 1f);
